@@ -76,8 +76,8 @@ public class CoinDisplay : MonoBehaviour
             timer += 0.1f;
             
         }
-        // Waits another duration before writing the final value again.
+        // Waits another duration, then writes the exact total, which the truncating steps fall short of.
         yield return new WaitForSeconds(duration);
-        gameObject.GetComponent<TextMesh>().text = score.ToString();
+        gameObject.GetComponent<TextMesh>().text = TargetScore.ToString();
     }
 }
