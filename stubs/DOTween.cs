@@ -133,7 +133,13 @@ namespace DG.Tweening
 
         void Update()
         {
-            tweens.ToList().Where(tween => !tween.Step(Time.deltaTime)).ToList().ForEach(tween => tweens.Remove(tween));
+            foreach (var tween in tweens.ToList())
+            {
+                if (!tween.Step(Time.deltaTime))
+                {
+                    tweens.Remove(tween);
+                }
+            }
         }
     }
 
