@@ -39,6 +39,7 @@ public class CoinSystem
         SetOldCoin(PlayerPrefs.GetInt("TotalCoin"));
         SetAdditionalCoin(addValue);
         PlayerPrefs.SetInt("TotalCoin", PlayerPrefs.GetInt("TotalCoin") + addValue);
+        TotalCoins = PlayerPrefs.GetInt("TotalCoin");
         if (isLog)
         {
             Debug.Log("Total coin "+OldCoins +" : Add Value "+addValue);

@@ -59,9 +59,8 @@ public class NORDEMEXScene6Squish : MonoBehaviour
                     Ray touchpos = Camera.main.ScreenPointToRay(touch.position);
                     RaycastHit hit;
 
-                    // The world position always comes from the second touch, whichever touch this
-                    // loop is handling.
-                    Pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(1).position);
+                    // The world position comes from the touch this loop is handling.
+                    Pos = Camera.main.ScreenToWorldPoint(touch.position);
                     // z of -2 keeps the dragged scissors at that depth when their position is set
                     // from Pos.
                     Pos.z = -2;

@@ -546,7 +546,6 @@ namespace UnityEngine
         /// </summary>
         public static Touch[] touches = new Touch[0];
         public static int touchCount => touches.Length;
-        public static Touch GetTouch(int index) => touches[index];
     }
 
     public static class Resources
