@@ -116,7 +116,6 @@ public class NORDEMEXScene5Press : MonoBehaviour
     /// </summary>
     public void PanelBarInOut()
     {
-        bool on = true;
         switch (barOnOff)
         {
             case false:
@@ -127,9 +126,7 @@ public class NORDEMEXScene5Press : MonoBehaviour
                 Debug.Log("In");
                 break;
 
-            // This pattern case only matches true, so the switch behaves like the false/true
-            // branches of an if.
-            case var @value when value == on:
+            case true:
 
                 PanelBtn.GetComponent<Image>().sprite = PaneBarBtnImage[1];
                 GameObject.Find("Bar").GetComponent<DOTweenAnimation>().DOPlayById("Bar1");

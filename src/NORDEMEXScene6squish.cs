@@ -227,7 +227,6 @@ public class NORDEMEXScene6Squish : MonoBehaviour
     /// </summary>
     public void PanelBarInOut()
     {
-        bool on = true;
         switch (barOnOff)
         {
             case false:
@@ -238,7 +237,7 @@ public class NORDEMEXScene6Squish : MonoBehaviour
                 Debug.Log("In");
                 break;
 
-            case var @value when value == on:
+            case true:
 
                 PanelBtn.GetComponent<Image>().sprite = PaneBarBtnImage[1];
                 GameObject.Find("Bar").GetComponent<DOTweenAnimation>().DOPlayById("Bar1");
