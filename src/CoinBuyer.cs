@@ -87,7 +87,7 @@ public class CoinBuyer : MonoBehaviour
         else
         {
             // When there are not enough coins, a dialog prefab is loaded from Resources.
-            GameObject t = Instantiate(Resources.Load("GoldDailouge") as GameObject);
+            Instantiate(Resources.Load("GoldDailouge") as GameObject);
             if (isLog)
             {
                 Debug.Log("You have less coin " + (CoinSystem.TotalCoins - BuyingAmount));

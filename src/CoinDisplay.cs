@@ -70,7 +70,7 @@ public class CoinDisplay : MonoBehaviour
         {
             var progress = timer / duration;
             // Casting to int truncates. For example, 500 to 600 at progress 0.1 shows 510.
-            score = (int)(Mathf.Lerp(score, TargetScore, progress));
+            score = (int)Mathf.Lerp(score, TargetScore, progress);
             gameObject.GetComponent<TextMesh>().text = score.ToString();
             yield return null;
             timer += 0.1f;

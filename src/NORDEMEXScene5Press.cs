@@ -162,7 +162,7 @@ public class NORDEMEXScene5Press : MonoBehaviour
             genInstance.transform.DOLocalJump(new Vector3(Random.Range(-3f, 3f), Random.Range(-2f, -1f)), 2, 1, 0.8f).SetEase(Ease.OutBounce);
 
         }
-        Debug.Log(("Blast call"));
+        Debug.Log("Blast call");
         CoinSystem.IncreaseCoin(100);
     }
     #endregion
