@@ -11,7 +11,7 @@ public class NORDEMEXScene5Press : MonoBehaviour
 {
     #region Variables
     public Sprite[] PowerBtn;
-    bool isSelectBall;
+    bool isItemSelected;
     public GameObject PanelBtn;
     public Sprite[] PaneBarBtnImage;
     bool barOnOff;
@@ -61,7 +61,7 @@ public class NORDEMEXScene5Press : MonoBehaviour
     public void HydrolicPress()
     {
         // The press does nothing until an item has been chosen through PressingitemSelection.
-        if (isSelectBall)
+        if (isItemSelected)
         {
             // Disabling the button stops a second press from starting overlapping tweens while
             // this one runs.
@@ -69,7 +69,7 @@ public class NORDEMEXScene5Press : MonoBehaviour
             // The press head needs 8 seconds to reach local Y 0, and its completion handler ends
             // the round.
             GameObject.Find("Hydrolic").transform.DOLocalMoveY(0f, 8f).SetEase(Ease.Linear)
-               .OnUpdate(()=>HydroclicSteps())
+               .OnUpdate(()=>HydrolicSteps())
                .OnComplete(()=> HydrolicBack());
             // The 3 second delay holds back the squash until the head has come down onto the item.
             // Scale Y then shrinks over 3 to 8 seconds.
@@ -98,7 +98,7 @@ public class NORDEMEXScene5Press : MonoBehaviour
         Blast();
     }
 
-    void HydroclicSteps()
+    void HydrolicSteps()
     {
         // Exact equality holds only when the tween lands exactly on zero, normally its final
         // frame.
@@ -175,7 +175,7 @@ public class NORDEMEXScene5Press : MonoBehaviour
         ItemNumber = num;
         GameObject.Find("PressItem").GetComponent<SpriteRenderer>().sprite = PressItemImages[num - 1];
         GameObject.Find("PressItem").transform.DOLocalMoveX(0, 1f).SetEase(Ease.Linear);
-        isSelectBall = true;
+        isItemSelected = true;
         // Ten yoyo loops of 0.3 seconds make the power button pulse for about 3 seconds.
         GameObject.Find("PowerBtn").transform.DOScale(1.2f, 0.3f).SetLoops(10, LoopType.Yoyo);
         SoundManager.PlaySfxClip(mySceneSoundClip[2]);

@@ -56,7 +56,7 @@ public class NORDEMEXScene6Squish : MonoBehaviour
             {
                 foreach (Touch touch in Input.touches)
                 {
-                    Ray touchpos = Camera.main.ScreenPointToRay(touch.position);
+                    Ray touchRay = Camera.main.ScreenPointToRay(touch.position);
                     RaycastHit hit;
 
                     // The world position comes from the touch this loop is handling.
@@ -66,7 +66,7 @@ public class NORDEMEXScene6Squish : MonoBehaviour
                     Pos.z = -2;
                     Collider2D m_Hit = Physics2D.OverlapPoint(new Vector2(Pos.x, Pos.y));
                     // A 3D raycast, so the scissors need a 3D collider to be hit here.
-                    if (Physics.Raycast(touchpos, out hit, 100f))
+                    if (Physics.Raycast(touchRay, out hit, 100f))
                     {
                         switch (touch.phase)
                         {
