@@ -200,7 +200,7 @@ public class NORDEMEXScene6Squish : MonoBehaviour
         GameObject.Find("Ball1").GetComponent<SpriteRenderer>().sprite = ballsImage.Images[num-1];
         GameObject.Find("Ball2").GetComponent<SpriteRenderer>().sprite = ballSquishImage.Images[num-1];
         GameObject.Find("Spot").GetComponent<SpriteRenderer>().sprite = ballCutSquishImage.Images[num-1];
-        GameObject.Find("Ball1").transform.DOLocalJump(new Vector3(0f, 0f), 2, 1, 0.8f).SetEase(Ease.Linear);
+        GameObject.Find("Ball1").transform.DOLocalJump(Vector3.zero, 2, 1, 0.8f).SetEase(Ease.Linear);
         GameObject.Find("NextActive").transform.DOLocalMove(new Vector3(-1, 2.5f, 0), 1).SetEase(Ease.Linear);
         SoundManager.PlaySfxClip(mySceneSoundClip[1]);
     }
