@@ -7,14 +7,14 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The jobs, run through the example's own scenes and typed lines. The engine's state is static, so
-/// the tests run one at a time, each from cleared PlayerPrefs.
+/// The rounds and the shop, run through the example's own scenes and typed lines. The engine's
+/// state is static, so the tests run one at a time, each from cleared PlayerPrefs.
 /// </summary>
-public class JobTests
+public class GameTests
 {
     readonly StringWriter output = new StringWriter();
 
-    public JobTests()
+    public GameTests()
     {
         Program.Setup(false);
         PlayerPrefs.DeleteAll();
