@@ -78,8 +78,7 @@ public class CoinBuyer : MonoBehaviour
 
     public void BuyingItemClick()
     {
-        // TotalCoins only changes through GetCoin or a purchase, so it can lag behind the saved
-        // total.
+        // TotalCoins is the cached total, refreshed by GetCoin, IncreaseCoin and purchases.
         if (CoinSystem.TotalCoins >= BuyingAmount)
         {
             CoinSystem.DecreaseInAmount(BuyingAmount, itemName);
